@@ -68,8 +68,8 @@ public class GameControllerMainPrincess : MinigameBaseController
 		Model.MusicManager.instance.playDefaultTrack(0);
 
         GarnorexAds.instance.ShowInterstitial();
-        // The callback is registered on every Init, so it can run more than once per fade if Init
-        // is called again without removing it.
+        // Registering replaces the callback of the screen inited before, so each fade runs only
+        // this screen's changeMainScreen.
         fadeLocalTransition.onFadeOut(changeMainScreen);
         // Subscribed on every Init and never removed in Exit, so each re-entry adds another
         // handler for the same completion event.
