@@ -148,7 +148,7 @@ public class AnimateUI : MonoBehaviour
                 rotation.y = rotation.y == 0 ? 180 : 0;
             }else if(transitionOrientation == OrientationType.Y)
             {
-                rotation.x = rotation.y == 0 ? 180 : 0;
+                rotation.x = rotation.x == 0 ? 180 : 0;
             }
 
             transform.rotation = Quaternion.Euler(rotation);

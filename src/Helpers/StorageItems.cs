@@ -162,8 +162,8 @@ namespace Helpers
 
         /// <summary>
         /// Picks a random id. If its stored state is non-zero, it searches the ids after it, then
-        /// ids from 1, for one that is 0 or has no key. The chosen id is selected and saved as 1,
-        /// but items is not updated.
+        /// ids from 1, for one that is 0 or has no key. The chosen id is selected, saved as 1 and set
+        /// in items.
         /// </summary>
         public bool activeItemRandom()
         {
@@ -233,6 +233,7 @@ namespace Helpers
             if (isActive)
             {
                 PlayerPrefs.SetInt(item_key, 1);
+                items[random - 1] = 1;
             }
             return isActive;
         }
