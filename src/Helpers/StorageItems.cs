@@ -202,7 +202,7 @@ namespace Helpers
 
                     if (!isActive)
                     {
-                        for (int i = 1; i < random; i++)
+                        for (int i = 1; i < length; i++)
                         {
                             random = i;
                             item_key = prefix + random;
