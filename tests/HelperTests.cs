@@ -14,6 +14,20 @@ public class HelperTests : World
         Assert.Equal(("strings", "1"), (json.getName(), json.getVersion()));
         Assert.Equal(3, json.getElements().Length);
         Assert.Equal("Play", json.getElement(0).text);
+        Assert.Throws<System.NullReferenceException>(() => new GameJSON<MultilanguageStrings.Entry>("missing.json"));
+    }
+
+    [Fact]
+    public void MultilanguageTables_KeepOnlyTheCurrentLanguage()
+    {
+        MultilanguageManager.Init("es");
+        MultilanguageStrings.Init();
+        MultilanguageSounds.Init();
+        Assert.Empty(MultilanguageStrings.strings);
+        Assert.Empty(MultilanguageSounds.sounds);
+        MultilanguageManager.Init(null);
+        MultilanguageStrings.Init();
+        Assert.Equal("Exit", MultilanguageStrings.strings["exit"]);
     }
 
     [Fact]
