@@ -102,8 +102,6 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 euler) =>
             AngleAxis(euler.y, new Vector3(0, 1, 0)) * AngleAxis(euler.x, Vector3.right) * AngleAxis(euler.z, Vector3.forward);
 
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
-
         /// <summary>
         /// Angles in [0, 360), rounded to 1e-4 degrees so that exact values such as 180 read back exactly.
         /// </summary>
