@@ -153,6 +153,7 @@ public class GameControllerClothesPrince : MinigameBaseController {
 		Camera.main.DOKill();
 		Camera.main.transform.DOKill();
 		Camera.main.transform.position = new Vector3(0, 0, -15.0f);
+		camera.DOKill();
 		camera.pixelsToUnits = CAMERA_ZOOM_DEFAULT;
 		// Assumes Init has run, so clotheTypeSelected is a valid index and not -1.
 		selectClotheButtons[clotheTypeSelected].GetComponent<Image>().sprite = spriteButtonNormal;
@@ -317,7 +318,7 @@ public class GameControllerClothesPrince : MinigameBaseController {
 	private void updateCameraZoom(int clotheTypeIndex) {
 		camera.DOKill();
 		// The cast truncates pixelsToUnits to a whole number on every tween step.
-		DOTween.To(x => camera.pixelsToUnits = (int)x, camera.pixelsToUnits, CAMERA_ZOOM_PER_CLOTHE [clotheTypeIndex], 0.6f);
+		DOTween.To(x => camera.pixelsToUnits = (int)x, camera.pixelsToUnits, CAMERA_ZOOM_PER_CLOTHE [clotheTypeIndex], 0.6f).SetTarget(camera);
 		Camera.main.transform.DOKill();
 		Camera.main.transform.DOMove(cameraZoomPositions [clotheTypeIndex].position, 0.6f);
 	}

@@ -175,6 +175,7 @@ public class GameControllerClothesPrincess : MinigameBaseController
         Camera.main.DOKill();
         Camera.main.transform.DOKill();
         Camera.main.transform.position = new Vector3(0, 0, -15);
+        camera.DOKill();
         camera.pixelsToUnits = CAMERA_ZOOM_DEFAULT;
         selectClotheButtons[clotheTypeSelected].GetComponent<Image>().sprite = spriteButtonNormal;
         itemParents[clotheTypeSelected].gameObject.SetActive(false);
@@ -370,7 +371,7 @@ public class GameControllerClothesPrincess : MinigameBaseController
         {
             // Truncated to int, so the zoom moves in whole steps.
             camera.pixelsToUnits = (int)x;
-        }, camera.pixelsToUnits, CAMERA_ZOOM_PER_CLOTHE[clotheTypeIndex], 0.6f);
+        }, camera.pixelsToUnits, CAMERA_ZOOM_PER_CLOTHE[clotheTypeIndex], 0.6f).SetTarget(camera);
 
         Camera.main.transform.DOKill();
         Camera.main.transform.DOMove(cameraZoomPositions[clotheTypeIndex].position, 0.6f);

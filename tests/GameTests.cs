@@ -163,10 +163,13 @@ public class GameTests : World
         game.selectGame(2);
         clothes.changeClotheTypeButton(GameControllerClothesPrincess.CLOTHE_SKIN);
         clothes.next();
+        clothes.changeClotheTypeButton(GameControllerClothesPrincess.CLOTHE_CROWN);
         clothes.exit();
         Wait(0.6f);
         Assert.True(game.games[1].gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("p10"));
+        Wait(0.2f);
+        Assert.Equal(100, camera.pixelsToUnits);
     }
 
     [Fact]
@@ -208,8 +211,11 @@ public class GameTests : World
         game.selectGame(3);
         clothes.changeClotheTypeButton(GameControllerClothesPrince.CLOTHE_SKIN);
         clothes.next();
+        clothes.changeClotheTypeButton(GameControllerClothesPrince.CLOTHE_BELT);
         PressAndFade(game, clothes.exit, 0);
         Assert.Equal(1, PlayerPrefs.GetInt("p20"));
+        Wait(0.2f);
+        Assert.Equal(100, Find<ScaleWidthCamera>("Main Camera").pixelsToUnits);
     }
 
     [Fact]

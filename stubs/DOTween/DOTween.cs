@@ -218,6 +218,7 @@ namespace DG.Tweening
         public static Tweener SetLoops(this Tweener t, int loops, LoopType loopType) => set(t, x => x.loops = loops);
         public static Tweener SetDelay(this Tweener t, float delay) => set(t, x => x.delay = delay);
         public static Tweener SetId(this Tweener t, object id) => set(t, x => x.id = id);
+        public static Tweener SetTarget(this Tweener t, object target) => set(t, x => x.target = target);
         public static Tweener SetAutoKill(this Tweener t, bool autoKillOnCompletion = true) => set(t, x => x.autoKill = autoKillOnCompletion);
         public static Tweener OnComplete(this Tweener t, TweenCallback action) => set(t, x => x.onComplete = action);
         public static Tweener OnStepComplete(this Tweener t, TweenCallback action) => set(t, x => x.onStepComplete = action);
