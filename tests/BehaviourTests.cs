@@ -335,6 +335,8 @@ public class BehaviourTests : World
         GameObject target = At(0, -5);
         GameObject camera = At(0, 0, -10);
         FollowCamera follow = Add<FollowCamera>(camera, f => { f.target = target.transform; f.damping = 0.05f; });
+        GameObject searcher = At(0, 0, -10);
+        searcher.AddComponent<FollowCamera>();
         EngineHost.Step(0);
         target.transform.position = new Vector3(1, -5);
         Wait(1f);
@@ -349,6 +351,7 @@ public class BehaviourTests : World
         Assert.Same(player.transform, follow.target);
         Wait(3f);
         Assert.InRange(camera.transform.position.x, -23, -19);
+        Assert.Equal(-10, searcher.transform.position.z, 3);
 
         follow.reset();
         player.transform.position = new Vector3(30, 0);

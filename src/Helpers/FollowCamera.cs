@@ -19,6 +19,7 @@ namespace Helpers
 		private Vector3 lastTargetPosition;
 		private Vector3 currentVelocity;
 		private Vector3 lookAheadPos;
+		private bool offsetTaken;
 
 
         private float nextTimeToSearch;
@@ -26,8 +27,13 @@ namespace Helpers
         // Use this for initialization
         void Start()
         {
-            // target must be assigned before Start. offsetZ keeps the camera's depth distance from
-            // the target.
+            // Without a target, FindPlayer runs this when it first finds the player. offsetZ keeps
+            // the camera's depth distance from the target.
+            if (target == null)
+            {
+                return;
+            }
+            offsetTaken = true;
             lastTargetPosition = target.position;
             offsetZ = (transform.position - target.position).z;
         }
@@ -93,7 +99,10 @@ namespace Helpers
                 if (targetGameObject != null)
                 {
                     target = targetGameObject.transform;
-
+                    if (!offsetTaken)
+                    {
+                        Start();
+                    }
                 }
                 // Searches at most once every 0.5 s.
                 nextTimeToSearch = Time.time + 0.5f;
