@@ -11,6 +11,11 @@ public class SoundTransition : MonoBehaviour
     private bool isInit;
     void Start()
     {
+        // setSound and playSound may have run before Start; their source and state stay.
+        if (soundSource != null)
+        {
+            return;
+        }
         isInit = false;
         if (sound != null)
         {
