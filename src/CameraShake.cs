@@ -18,10 +18,12 @@ public class CameraShake : MonoBehaviour
 
     public void initShake()
     {
+        // The rest position is captured only when no shake runs, so a call mid-shake keeps it.
+        if (!shakeIsActive)
+        {
+            originalPos = camTransform.localPosition;
+        }
         shakeIsActive = true;
-        // The rest position is captured on every call. Calling this mid-shake keeps the shaken
-        // position as the new rest point.
-        originalPos = camTransform.localPosition;
         shakeDuration = 0.5f;
     }
 
