@@ -26,6 +26,10 @@ public class AutoDestroyAudio : MonoBehaviour
 
     public void destroy()
     {
-        Destroy(autoDestroyAudioObject.gameObject);
+        // The audio object destroys itself once a played sound ends.
+        if (autoDestroyAudioObject != null)
+        {
+            Destroy(autoDestroyAudioObject.gameObject);
+        }
     }
 }
