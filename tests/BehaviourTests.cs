@@ -206,6 +206,9 @@ public class BehaviourTests : World
         sound.setSound(new AudioClip("whoosh", 1));
         GameObject idle = new GameObject("idle");
         idle.AddComponent<SoundTransition>().setSound(new AudioClip("idle", 1));
+        SoundTransition early = new GameObject("early").AddComponent<SoundTransition>();
+        early.setSound(new AudioClip("early", 1));
+        early.playSound();
         EngineHost.Step(0.1f);
         sound.playSound();
         EngineHost.LoadScene(9);
@@ -215,6 +218,7 @@ public class BehaviourTests : World
         Assert.NotNull(EngineHost.Find("playing"));
         Wait(0.3f);
         Assert.Null(EngineHost.Find("playing"));
+        Assert.Null(EngineHost.Find("early"));
     }
 
     [Fact]
@@ -227,6 +231,7 @@ public class BehaviourTests : World
         EngineHost.Step(1 / 60f);
         Assert.NotEqual(new Vector3(1, 2, -10), camera.transform.position);
         Assert.InRange(Vector3.Distance(new Vector3(1, 2, -10), camera.transform.position), 0, 0.5f);
+        shake.initShake(0.5f);
         Wait(0.3f);
         Assert.Equal(new Vector3(1, 2, -10), camera.transform.position);
     }
