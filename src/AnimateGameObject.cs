@@ -65,13 +65,14 @@ public class AnimateGameObject : MonoBehaviour
 
                     if (!localAnimation)
                     {
-                        // This half-duration leg is not stored in tweener, so loops, delay, id and
-                        // the playInit pause from setCofig do not apply to it.
-                        transform.DOMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
+                        // This half-duration leg is stored in tweener so Pause and Play reach it,
+                        // but loops, delay, id and the playInit pause from setCofig do not apply to
+                        // it.
+                        tweener = transform.DOMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
                     }
                     else
                     {
-                        transform.DOLocalMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
+                        tweener = transform.DOLocalMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
                     }
                     
                 }
@@ -81,17 +82,17 @@ public class AnimateGameObject : MonoBehaviour
                     totalY += transitionRange / 2f * (invertedInit ? -1 : 1);
                     if (!localAnimation)
                     {
-                        transform.DOMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
+                        tweener = transform.DOMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
                     }
                     else
                     {
-                        transform.DOLocalMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
+                        tweener = transform.DOLocalMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
                     }
                     
                 }
                 break;
             case TypeAnimation.Rotation:
-                tweener = transform.DORotate(new Vector3(0, 0, transform.localPosition.z + (rotationRange * (invertedInit?-1:1))), duration, rotateMode);
+                tweener = transform.DORotate(new Vector3(0, 0, transform.rotation.eulerAngles.z + (rotationRange * (invertedInit?-1:1))), duration, rotateMode);
                 setCofig();
                 break;
             case TypeAnimation.Scale:
@@ -168,6 +169,8 @@ public class AnimateGameObject : MonoBehaviour
         }
         // The id lets DOTween address the tween by name. Objects that share a name share this id.
         tweener.SetId("general_" + gameObject.name);
+        // Keeping the tween alive after it completes lets Play restart it more than once.
+        tweener.SetAutoKill(false);
         if(!playInit)
         {
             tweener.Pause();
@@ -182,9 +185,7 @@ public class AnimateGameObject : MonoBehaviour
     public void Play()
     {
         tweener.Play();
-        // Keeping the tween alive after it completes lets Play restart it more than once.
         // Restart(true) replays the delay too.
-        tweener.SetAutoKill(false);
         tweener.Restart(true);
     }
 

@@ -97,17 +97,18 @@ public class AnimateUI : MonoBehaviour
                     // Half range out, then a full range back, centred on the start. Example: x=0
                     // and range 10 go to 5, then to -5.
                     totalX += transitionRange / 2f * (invertedInit?-1:1);
-                    // The first leg is not kept in tweener and gets no loops, delay, id or pause.
-                    transform.DOLocalMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
+                    // The first leg is kept in tweener so stop and play reach it, but it gets no
+                    // loops, delay, id or pause.
+                    tweener = transform.DOLocalMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
                 }else if(transitionOrientation == OrientationType.Y)
                 {
                     float totalY = initialPosition.y;
                     totalY += transitionRange / 2f * (invertedInit ? -1 : 1);
-                    transform.DOLocalMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
+                    tweener = transform.DOLocalMoveY(totalY, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimY);
                 }
                 break;
             case TypeAnimation.Rotation:
-                tweener = transform.DORotate(new Vector3(0, 0, transform.localPosition.z+ (rotationRange)), duration, rotateMode);
+                tweener = transform.DORotate(new Vector3(0, 0, transform.rotation.eulerAngles.z+ (rotationRange)), duration, rotateMode);
                 setCofig();
                 break;
             case TypeAnimation.Scale:
@@ -172,6 +173,8 @@ public class AnimateUI : MonoBehaviour
             tweener.SetDelay(delay);
         }
         tweener.SetId("general_ui_" + gameObject.name);
+        // Keeping the tween alive after it completes lets play restart it repeatedly.
+        tweener.SetAutoKill(false);
         if (!playInit)
         {
             tweener.Pause();
@@ -190,8 +193,6 @@ public class AnimateUI : MonoBehaviour
     public void play()
     {
         tweener.Play();
-        // Keeping the tween alive after it completes lets play restart it repeatedly.
-        tweener.SetAutoKill(false);
         tweener.Restart(true);
     }
     /// <summary>

@@ -89,14 +89,18 @@ public class BehaviourTests : World
     [Fact]
     public void AnimateGameObject_RotatesScalesAndWaitsForPlayWhenNotPlayedAtInit()
     {
-        GameObject rotor = new GameObject("rotor");
-        Add<AnimateGameObject>(rotor, a => { a.typeAnimation = AnimateGameObject.TypeAnimation.Rotation; a.rotationRange = 90; });
+        GameObject rotor = At(0, 0, 5);
+        rotor.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 30));
+        AnimateGameObject rotate = Add<AnimateGameObject>(rotor, a => { a.typeAnimation = AnimateGameObject.TypeAnimation.Rotation; a.rotationRange = 90; });
         GameObject scaler = new GameObject("scaler");
         AnimateGameObject scale = Add<AnimateGameObject>(scaler, a => { a.typeAnimation = AnimateGameObject.TypeAnimation.Scale; a.scale = 2; a.playInit = false; });
         EngineHost.Step(0);
         Wait(1.1f);
-        Near(90, rotor.transform.rotation.eulerAngles.z);
+        Near(120, rotor.transform.rotation.eulerAngles.z);
         Assert.Equal(Vector3.one, scaler.transform.localScale);
+        rotate.Play();
+        Wait(0.5f);
+        Near(75, rotor.transform.rotation.eulerAngles.z);
 
         scale.Play();
         Wait(0.5f);
@@ -148,25 +152,35 @@ public class BehaviourTests : World
             a.transitionBackEffect = true;
             a.playInit = true;
         });
+        GameObject stopped = At(0, 0);
+        AnimateUI stop = Add<AnimateUI>(stopped, a => { a.typeAnimation = AnimateUI.TypeAnimation.Transition; a.transitionRange = 10; a.playInit = true; });
         EngineHost.Step(0);
-        Wait(0.6f);
+        Wait(0.2f);
+        stop.stop();
+        float stoppedX = stopped.transform.localPosition.x;
+        Wait(0.4f);
         Assert.NotEqual(Vector3.zero, mover.transform.rotation.eulerAngles);
         Wait(1f);
         Near(-5, mover.transform.localPosition.y);
         Assert.Equal(Vector3.zero, mover.transform.rotation.eulerAngles);
+        Assert.Equal(stoppedX, stopped.transform.localPosition.x);
     }
 
     [Fact]
     public void AnimateUI_RotatesScalesAndReplaysOnEnable()
     {
-        GameObject rotor = new GameObject("rotor");
-        Add<AnimateUI>(rotor, a => { a.typeAnimation = AnimateUI.TypeAnimation.Rotation; a.rotationRange = 45; a.playInit = true; });
+        GameObject rotor = At(0, 0, 5);
+        rotor.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 30));
+        AnimateUI rotate = Add<AnimateUI>(rotor, a => { a.typeAnimation = AnimateUI.TypeAnimation.Rotation; a.rotationRange = 45; a.playInit = true; });
         GameObject scaler = new GameObject("scaler");
         Add<AnimateUI>(scaler, a => { a.typeAnimation = AnimateUI.TypeAnimation.Scale; a.scale = 2; a.playInit = true; });
         EngineHost.Step(0);
         Wait(1.1f);
-        Near(45, rotor.transform.rotation.eulerAngles.z);
+        Near(75, rotor.transform.rotation.eulerAngles.z);
         Near(2, scaler.transform.localScale.x);
+        rotate.play();
+        Wait(0.5f);
+        Near(52.5f, rotor.transform.rotation.eulerAngles.z);
 
         scaler.transform.localScale = Vector3.one;
         scaler.SetActive(false);
