@@ -132,6 +132,7 @@ public class GameControllerClothesPrince : MinigameBaseController {
 
 
 
+		princeSkeleton.state.Complete -= completeAnimation;
 		princeSkeleton.state.Complete += completeAnimation;
 		princeSkeleton.state.SetAnimation(0, "idle-game", true);
 

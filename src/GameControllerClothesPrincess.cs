@@ -147,7 +147,8 @@ public class GameControllerClothesPrincess : MinigameBaseController
         minigamePanel.transform.GetChild(0).gameObject.SetActive(true);
         minigamePanel.transform.GetChild(1).gameObject.SetActive(false);
 
-        // Subscribed on every Init and never removed, so repeated visits add duplicate handlers.
+        // Removed first, so repeated visits keep one handler.
+        princessHead.state.Complete -= completeAnimation;
         princessHead.state.Complete += completeAnimation;
         princessHead.state.SetAnimation(0, "idle-game", true);
 

@@ -54,7 +54,8 @@ public class GameControllerMainPrince : MinigameBaseController
         GarnorexAds.instance.ShowInterstitial();
         fadeLocalTransition.onFadeOut(changeMainScreen);
 
-        // Added on every Init without removal, so handlers pile up across visits.
+        // Removed first, so repeated visits keep one handler.
+        skeletonPrince.state.Complete -= completeAnimation;
         skeletonPrince.state.Complete += completeAnimation;
         skeletonPrince.state.SetAnimation(0, "idle-main", true);
         dressConfiguration = new int[8];

@@ -71,8 +71,8 @@ public class GameControllerMainPrincess : MinigameBaseController
         // Registering replaces the callback of the screen inited before, so each fade runs only
         // this screen's changeMainScreen.
         fadeLocalTransition.onFadeOut(changeMainScreen);
-        // Subscribed on every Init and never removed in Exit, so each re-entry adds another
-        // handler for the same completion event.
+        // Removed first, so each re-entry keeps one handler for the completion event.
+        skeletonPrincess.state.Complete -= completeAnimation;
         skeletonPrincess.state.Complete += completeAnimation;
         skeletonPrincess.state.SetAnimation(0, "idle-main", true);
         dressConfiguration = new int[8];

@@ -147,7 +147,8 @@ public class GameControllerPuzzle : MinigameBaseController
             changeClothe(i, dressConfiguration[i]);
             updateItemSelected(i, 0);
         }
-        // Added on each Init and never removed, so repeated Init calls add duplicate handlers.
+        // Removed first, so repeated Init calls keep one handler.
+        princessHead.state.Complete -= completeAnimation;
         princessHead.state.Complete += completeAnimation;
         minigamePanel.SetActive(true);
 
