@@ -41,7 +41,6 @@ public class ModalAnimation : MonoBehaviour {
         // The origin is captured once here. Every show and hide returns the panel to this point,
         // so moving it later at runtime gets overwritten.
         transformPositionOrigin = transform.position;
-        tweener.SetId("general_ui_" + gameObject.name);
         if (enterSound != null) {
             enterAudio = gameObject.AddComponent<AudioSource>();
             enterAudio.clip = enterSound;
@@ -65,6 +64,7 @@ public class ModalAnimation : MonoBehaviour {
         transform.position = newPos;
 
         tweener = transform.DOMove(transformPositionOrigin, enterDuration);
+        tweener.SetId("general_ui_" + gameObject.name);
         tweener.SetEase(enterEase);
         tweener.OnComplete(isEntranceComplete);
 
@@ -127,9 +127,12 @@ public class ModalAnimation : MonoBehaviour {
 
         transform.position = transformPositionOrigin;
 
+        // Ends an entrance still running or waiting its delay, so it cannot move the panel again.
+        tweener.Kill();
         tweener = transform.DOMove(newPos, exitDuration);
+        tweener.SetId("general_ui_" + gameObject.name);
         tweener.OnComplete(forceHide);
-        tweener.SetEase(Ease.InFlash);
+        tweener.SetEase(exitEase);
     }
 
     private void forceHide() {

@@ -225,5 +225,6 @@ namespace DG.Tweening
         public static Tweener Pause(this Tweener t) => set(t, x => x.paused = true);
         public static Tweener Play(this Tweener t) => set(t, x => x.paused = false);
         public static Tweener Restart(this Tweener t, bool includeDelay = true) => set(t, x => x.restart(includeDelay));
+        public static void Kill(this Tweener t) => set(t, x => x.killed = true);
     }
 }
