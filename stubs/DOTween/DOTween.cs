@@ -204,7 +204,7 @@ namespace DG.Tweening
     }
 
     /// <summary>
-    /// Each does nothing on a null or killed tween, and returns it for chaining.
+    /// Each does nothing on a null or killed tween; all but Kill return it for chaining.
     /// </summary>
     public static class TweenSettingsExtensions
     {
