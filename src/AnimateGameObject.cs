@@ -49,10 +49,10 @@ public class AnimateGameObject : MonoBehaviour
                 Vector2 position;
                 if(!localAnimation)
                 {
-                    position = (Vector2)transform.position;
+                    position = transform.position;
                 }else
                 {
-                    position = (Vector2)transform.localPosition;
+                    position = transform.localPosition;
                 }
                 if (transitionOrientation == OrientationType.X)
                 {

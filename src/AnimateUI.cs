@@ -44,15 +44,15 @@ public class AnimateUI : MonoBehaviour
     void Start () {
         DOTween.Init();
         // Entrance replaces these local positions with world positions below.
-        Vector2 initialPosition = (Vector2)transform.localPosition;
-        Vector2 targetPosition = (Vector2)transform.localPosition;
-        Vector2 originalPosition = (Vector2)transform.localPosition;
+        Vector2 initialPosition = transform.localPosition;
+        Vector2 targetPosition = transform.localPosition;
+        Vector2 originalPosition = transform.localPosition;
 		switch(typeAnimation)
         {
             case TypeAnimation.Entrance:
-                initialPosition = (Vector2)transform.position;
-                targetPosition = (Vector2)transform.position;
-                originalPosition = (Vector2)transform.position;
+                initialPosition = transform.position;
+                targetPosition = transform.position;
+                originalPosition = transform.position;
                 float movementX = initialPosition.x;
                 float movementY = initialPosition.y;
 
@@ -86,8 +86,8 @@ public class AnimateUI : MonoBehaviour
                     originalPosition = initialPosition;
                 }
                 // Jumps to the start point first so the tween begins from there.
-                transform.position = (Vector3)originalPosition;
-                tweener = transform.DOMove((Vector3)targetPosition, duration);
+                transform.position = originalPosition;
+                tweener = transform.DOMove(targetPosition, duration);
                 setCofig();
                 break;
             case TypeAnimation.Transition:
@@ -134,7 +134,7 @@ public class AnimateUI : MonoBehaviour
         float totalY = transform.localPosition.y;
         invertSprite();
         totalY += transitionRange * (invertedInit ? 1 : -1);
-        tweener = transform.DOLocalMoveY(totalY, duration).OnStepComplete(invertSprite); ;
+        tweener = transform.DOLocalMoveY(totalY, duration).OnStepComplete(invertSprite);
         setCofig();
     }
 

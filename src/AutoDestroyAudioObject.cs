@@ -6,7 +6,7 @@ public class AutoDestroyAudioObject : MonoBehaviour
     private bool isPlay = false;
     void Awake()
     {
-        audioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+        audioSource = gameObject.AddComponent<AudioSource>();
     }
 
     // Update is called once per frame

@@ -50,7 +50,6 @@ public class ScrollZoom : MonoBehaviour
             // Cache each child's starting scale by sibling order; zoomOnItem reads this array with
             // the same index, so adding or reordering children after Awake misaligns the scales.
             panelSizes[i++] = panel.localScale;
-            Button button = panel.GetComponent<Button>();
         }
 
         defaultPosition();

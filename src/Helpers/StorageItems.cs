@@ -52,7 +52,7 @@ namespace Helpers
                 }
                 else
                 {
-                    is_active = (i == DEFAULT_INDEX_SELECTED) ? 1 : INIT_VALUE;;
+                    is_active = (i == DEFAULT_INDEX_SELECTED) ? 1 : INIT_VALUE;
                     items[i] = is_active;
                     PlayerPrefs.SetInt(item_key, is_active);
                 }
@@ -251,15 +251,12 @@ namespace Helpers
         /// </summary>
         public bool getItem(int index)
         {
-            return items[index] == 0 ? false : true; ;
+            return items[index] == 0 ? false : true;
         }
 
         public bool getItem(string name)
         {
-            bool itemSelected = false;
-            itemSelected = (items[getIndexWithName(name)] == 0) ? false : true;
-
-            return itemSelected;
+            return items[getIndexWithName(name)] == 0 ? false : true;
         }
 
         public int getStateItemIndex(int index)
