@@ -113,9 +113,8 @@ public class GameControllerClothesPrince : MinigameBaseController {
 		dressConfiguration = new int[COUNT_ITEMS];
 
 		for (int i=0; i<COUNT_ITEMS; i++) {
-			// String concatenation gives "p2" + i, so i = 3 reads key "p23". Unsaved keys default
-			// to 0.
-			dressConfiguration [i] = PlayerPrefs.GetInt ("p" + 2 + i ,0);
+			// i = 3 reads key "p23". Unsaved keys default to 0.
+			dressConfiguration [i] = PlayerPrefs.GetInt ("p2" + i ,0);
             // During loading, the skin case re-applies garments whose entries are still 0. Each
             // later iteration then re-applies its own garment.
             changeClothe (i, dressConfiguration [i]);
@@ -352,9 +351,9 @@ public class GameControllerClothesPrince : MinigameBaseController {
 	public void saveAndExit () {
 		for (int i=0; i<COUNT_ITEMS; i++) {
 			// Writes keys "p20" to "p26", which Init reads back. Key "p2" alone is set to 1.
-			PlayerPrefs.SetInt ("p" + 2 + i, dressConfiguration [i]);
+			PlayerPrefs.SetInt ("p2" + i, dressConfiguration [i]);
 		}
-		PlayerPrefs.SetInt ("p" + 2, 1);
+		PlayerPrefs.SetInt ("p2", 1);
 
 		goTo = GoTo.PrinceSelector;
 		fadeLocalTransition.BeginFade ();

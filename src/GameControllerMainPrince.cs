@@ -61,7 +61,7 @@ public class GameControllerMainPrince : MinigameBaseController
         dressConfiguration = new int[8];
 
         // Only types 0 to 6 are loaded; slot 7 stays 0 and is never applied.
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < GameControllerClothesPrince.COUNT_ITEMS; i++)
         {
             dressConfiguration[i] = PlayerPrefs.GetInt("p2" + i, 0);
             changeClothe(i, dressConfiguration[i]);
@@ -253,52 +253,48 @@ public class GameControllerMainPrince : MinigameBaseController
         Resources.UnloadUnusedAssets();
     }
 
-    /// <summary>
-    /// Type indices here are bare numbers: 0 skin, 1 shirt, 2 pants, 3 belt, 4 crown, 5 boots, 6
-    /// hair.
-    /// </summary>
     public void changeClothe(int clotheTypeIndex, int clotheIndex)
     {
 
         dressConfiguration[clotheTypeIndex] = clotheIndex;
         switch (clotheTypeIndex)
         {
-            case 1:
+            case GameControllerClothesPrince.CLOTHE_SHIRT:
                 updateSkinClothe(GameControllerClothesPrince.ClotheType.Shirt, controllerClothesPrince.shirt[clotheIndex]);
                 break;
-            case 2:
+            case GameControllerClothesPrince.CLOTHE_PANTS:
                 updateSkinClothe(GameControllerClothesPrince.ClotheType.Pants, controllerClothesPrince.pants[clotheIndex]);
                 break;
-            case 5:
+            case GameControllerClothesPrince.CLOTHE_SHOES:
                 updateSkinClothe(GameControllerClothesPrince.ClotheType.Boots, controllerClothesPrince.shoes[clotheIndex]);
                 break;
-            case 3:
+            case GameControllerClothesPrince.CLOTHE_BELT:
                 updateSkinClothe(GameControllerClothesPrince.ClotheType.Belt, controllerClothesPrince.belts[clotheIndex]);
                 break;
             // Face change resets attachments, so all garments are re-applied; during the Init loop
             // later types are still 0.
-            case 0:
+            case GameControllerClothesPrince.CLOTHE_SKIN:
 
                 changeSkinFace(controllerClothesPrince.SKINS_FACE[clotheIndex]);
 
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Crown, controllerClothesPrince.crowns[dressConfiguration[4]]);
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Hair, controllerClothesPrince.hairs[dressConfiguration[6]].hairsSkin[dressConfiguration[0]]);
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Boots, controllerClothesPrince.shoes[dressConfiguration[5]]);
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Shirt, controllerClothesPrince.shirt[dressConfiguration[1]]);
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Pants, controllerClothesPrince.pants[dressConfiguration[2]]);
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Belt, controllerClothesPrince.belts[dressConfiguration[3]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Crown, controllerClothesPrince.crowns[dressConfiguration[GameControllerClothesPrince.CLOTHE_CROWN]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Hair, controllerClothesPrince.hairs[dressConfiguration[GameControllerClothesPrince.CLOTHE_HAIR]].hairsSkin[dressConfiguration[GameControllerClothesPrince.CLOTHE_SKIN]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Boots, controllerClothesPrince.shoes[dressConfiguration[GameControllerClothesPrince.CLOTHE_SHOES]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Shirt, controllerClothesPrince.shirt[dressConfiguration[GameControllerClothesPrince.CLOTHE_SHIRT]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Pants, controllerClothesPrince.pants[dressConfiguration[GameControllerClothesPrince.CLOTHE_PANTS]]);
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Belt, controllerClothesPrince.belts[dressConfiguration[GameControllerClothesPrince.CLOTHE_BELT]]);
                 break;
 
-            case 4:
+            case GameControllerClothesPrince.CLOTHE_CROWN:
                 updateSkinClothe(GameControllerClothesPrince.ClotheType.Crown, controllerClothesPrince.crowns[clotheIndex]);
                 break;
-            case 6:
-                updateSkinClothe(GameControllerClothesPrince.ClotheType.Hair, controllerClothesPrince.hairs[clotheIndex].hairsSkin[dressConfiguration[0]]);
+            case GameControllerClothesPrince.CLOTHE_HAIR:
+                updateSkinClothe(GameControllerClothesPrince.ClotheType.Hair, controllerClothesPrince.hairs[clotheIndex].hairsSkin[dressConfiguration[GameControllerClothesPrince.CLOTHE_SKIN]]);
                 break;
         }
 
         // Run after every change: the "capa" slot shows only while shirt 2 is worn.
-        showCap(dressConfiguration[1] == 2);
+        showCap(dressConfiguration[GameControllerClothesPrince.CLOTHE_SHIRT] == 2);
     }
 
     private void changeSkinFace(string name)

@@ -75,10 +75,10 @@ public class GameControllerMainPrincess : MinigameBaseController
         skeletonPrincess.state.Complete -= completeAnimation;
         skeletonPrincess.state.Complete += completeAnimation;
         skeletonPrincess.state.SetAnimation(0, "idle-main", true);
-        dressConfiguration = new int[8];
+        dressConfiguration = new int[GameControllerClothesPrincess.COUNT_ITEMS];
         // Slot 0 (face) resets the skin and reapplies every other slot from dressConfiguration, so
         // entries still being loaded are drawn with the values they hold at that moment.
-        for (var i = 0; i < 8; i++)
+        for (var i = 0; i < GameControllerClothesPrincess.COUNT_ITEMS; i++)
         {
             dressConfiguration[i] = PlayerPrefs.GetInt("p1" + i, 0);
             changeClothe(i, dressConfiguration[i]);
@@ -269,42 +269,42 @@ public class GameControllerMainPrincess : MinigameBaseController
         dressConfiguration[clotheTypeIndex] = clotheIndex;
         switch (clotheTypeIndex)
         {
-            case 1://Handbag
+            case GameControllerClothesPrincess.CLOTHE_HANDBAG:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Handbag, controllerClothesPrincess.bags[clotheIndex]);
                 break;
-            case 4://Neackle
+            case GameControllerClothesPrincess.CLOTHE_NECKLESS:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Neackle, controllerClothesPrincess.necklesses[clotheIndex]);
                 break;
-            case 6://Shoes
+            case GameControllerClothesPrincess.CLOTHE_SHOES:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Shoes, controllerClothesPrincess.shoes[clotheIndex]);
                 break;
-            case 0://Face
+            case GameControllerClothesPrincess.CLOTHE_SKIN:
                 // Setting a named face skin drops all custom attachments, so every clothing slot
                 // is reapplied on top of it afterwards.
                 changeSkinFace(controllerClothesPrincess.SKINS_FACE[clotheIndex]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Crown, controllerClothesPrincess.crowns[dressConfiguration[5]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Crown, controllerClothesPrincess.crowns[dressConfiguration[GameControllerClothesPrincess.CLOTHE_CROWN]]);
                 // Hair sprites depend on the face index; for example face 2 with hair 1 uses
                 // hairs[1].hairsSkin[2].
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Hair, controllerClothesPrincess.hairs[dressConfiguration[7]].hairsSkin[dressConfiguration[0]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Dress, controllerClothesPrincess.dresses[dressConfiguration[3]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Handbag, controllerClothesPrincess.bags[dressConfiguration[1]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Neackle, controllerClothesPrincess.necklesses[dressConfiguration[4]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Shoes, controllerClothesPrincess.shoes[dressConfiguration[6]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove1, controllerClothesPrincess.rightGloves[dressConfiguration[2]]);
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove2, controllerClothesPrincess.leftGloves[dressConfiguration[2]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Hair, controllerClothesPrincess.hairs[dressConfiguration[GameControllerClothesPrincess.CLOTHE_HAIR]].hairsSkin[dressConfiguration[GameControllerClothesPrincess.CLOTHE_SKIN]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Dress, controllerClothesPrincess.dresses[dressConfiguration[GameControllerClothesPrincess.CLOTHE_DRESS]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Handbag, controllerClothesPrincess.bags[dressConfiguration[GameControllerClothesPrincess.CLOTHE_HANDBAG]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Neackle, controllerClothesPrincess.necklesses[dressConfiguration[GameControllerClothesPrincess.CLOTHE_NECKLESS]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Shoes, controllerClothesPrincess.shoes[dressConfiguration[GameControllerClothesPrincess.CLOTHE_SHOES]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove1, controllerClothesPrincess.rightGloves[dressConfiguration[GameControllerClothesPrincess.CLOTHE_GLOVE]]);
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove2, controllerClothesPrincess.leftGloves[dressConfiguration[GameControllerClothesPrincess.CLOTHE_GLOVE]]);
                 break;
-            case 2://Glove
+            case GameControllerClothesPrincess.CLOTHE_GLOVE:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove1, controllerClothesPrincess.rightGloves[clotheIndex]);
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Glove2, controllerClothesPrincess.leftGloves[clotheIndex]);
                 break;
-            case 5://Crown
+            case GameControllerClothesPrincess.CLOTHE_CROWN:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Crown, controllerClothesPrincess.crowns[clotheIndex]);
                 break;
-            case 3://Dress
+            case GameControllerClothesPrincess.CLOTHE_DRESS:
                 updateSkinClothe(GameControllerClothesPrincess.ClotheType.Dress, controllerClothesPrincess.dresses[clotheIndex]);
                 break;
-            case 7://Hair
-                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Hair, controllerClothesPrincess.hairs[clotheIndex].hairsSkin[dressConfiguration[0]]);
+            case GameControllerClothesPrincess.CLOTHE_HAIR:
+                updateSkinClothe(GameControllerClothesPrincess.ClotheType.Hair, controllerClothesPrincess.hairs[clotheIndex].hairsSkin[dressConfiguration[GameControllerClothesPrincess.CLOTHE_SKIN]]);
                 break;
         }
     }

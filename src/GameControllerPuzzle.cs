@@ -111,11 +111,11 @@ public class GameControllerPuzzle : MinigameBaseController
 
     private void Awake()
     {
-        chapterClothes[1] = bags;
-        chapterClothes[3] = dresses;
-        chapterClothes[4] = necklesses;
-        chapterClothes[5] = crowns;
-        chapterClothes[6] = shoes;
+        chapterClothes[CLOTHE_HANDBAG] = bags;
+        chapterClothes[CLOTHE_DRESS] = dresses;
+        chapterClothes[CLOTHE_NECKLESS] = necklesses;
+        chapterClothes[CLOTHE_CROWN] = crowns;
+        chapterClothes[CLOTHE_SHOES] = shoes;
         customSkin = new Skin("custom-skin");
     }
 
@@ -212,21 +212,21 @@ public class GameControllerPuzzle : MinigameBaseController
         dressConfiguration[clotheTypeIndex] = clotheIndex;
         switch (clotheTypeIndex)
         {
-            case 1://Handbag
-            case 4://Neackle
-            case 6://Shoes
+            case CLOTHE_HANDBAG:
+            case CLOTHE_NECKLESS:
+            case CLOTHE_SHOES:
 
                 clothes[clotheTypeIndex].sprite = chapterClothes[clotheTypeIndex][clotheIndex];
 
                 break;
-            case 0://Face
+            case CLOTHE_SKIN:
                 changeSkinFace(SKINS_FACE[clotheIndex]);
-                updateSkinClothe(ClotheType.Crown, crowns[dressConfiguration[5]]);
-                updateSkinClothe(ClotheType.Hair, hairs[dressConfiguration[7]].hairsSkin[dressConfiguration[0]]);
-                updateSkinClothe(ClotheType.Dress, dresses[dressConfiguration[3]]);
+                updateSkinClothe(ClotheType.Crown, crowns[dressConfiguration[CLOTHE_CROWN]]);
+                updateSkinClothe(ClotheType.Hair, hairs[dressConfiguration[CLOTHE_HAIR]].hairsSkin[dressConfiguration[CLOTHE_SKIN]]);
+                updateSkinClothe(ClotheType.Dress, dresses[dressConfiguration[CLOTHE_DRESS]]);
 
                 break;
-            case 2://Glove
+            case CLOTHE_GLOVE:
                 // leftGloves and rightGloves must have equal lengths because both are indexed with
                 // the same i.
                 for (var i = 0; i < leftGloves.Length; i++)
@@ -239,14 +239,14 @@ public class GameControllerPuzzle : MinigameBaseController
                 rightGloves[clotheIndex].SetActive(true);
 
                 break;
-            case 5://Crown
+            case CLOTHE_CROWN:
                 updateSkinClothe(ClotheType.Crown, crowns[clotheIndex]);
                 break;
-            case 3://Dress
+            case CLOTHE_DRESS:
                 updateSkinClothe(ClotheType.Dress, dresses[clotheIndex]);
                 break;
-            case 7://Hair
-                updateSkinClothe(ClotheType.Hair, hairs[clotheIndex].hairsSkin[dressConfiguration[0]]);
+            case CLOTHE_HAIR:
+                updateSkinClothe(ClotheType.Hair, hairs[clotheIndex].hairsSkin[dressConfiguration[CLOTHE_SKIN]]);
                 break;
         }
     }
@@ -261,7 +261,7 @@ public class GameControllerPuzzle : MinigameBaseController
         updateItemSelected(clotheTypeSelected, itemSelected);
         StopCoroutine("randomPrincessAnimation");
         // Face and hair changes skip the reaction animation.
-        if (clotheTypeSelected != 0 && clotheTypeSelected != 7)
+        if (clotheTypeSelected != CLOTHE_SKIN && clotheTypeSelected != CLOTHE_HAIR)
         {
             StartCoroutine("randomPrincessAnimation");
         }
@@ -278,7 +278,7 @@ public class GameControllerPuzzle : MinigameBaseController
         changeClothe(clotheTypeSelected, itemSelected);
         updateItemSelected(clotheTypeSelected, itemSelected);
         StopCoroutine("randomPrincessAnimation");
-        if (clotheTypeSelected != 0 && clotheTypeSelected != 7)
+        if (clotheTypeSelected != CLOTHE_SKIN && clotheTypeSelected != CLOTHE_HAIR)
         {
             StartCoroutine("randomPrincessAnimation");
         }
