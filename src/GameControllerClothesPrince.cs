@@ -252,10 +252,10 @@ public class GameControllerClothesPrince : MinigameBaseController {
 		updateItemSelected (clotheTypeSelected, newClotheIndex);
 		// Restarting the coroutine resets the 1.2 s delay, so rapid taps produce a single
 		// reaction. Skin and hair changes get none.
-		StopCoroutine ("randomPrincessAnimation");
+		StopCoroutine ("randomPrinceAnimation");
 
 		if (clotheTypeSelected != CLOTHE_SKIN && clotheTypeSelected != CLOTHE_HAIR) {
-			StartCoroutine ("randomPrincessAnimation");
+			StartCoroutine ("randomPrinceAnimation");
 		}
 
 		playAudioClip (audioClipChangeClothe);
@@ -268,10 +268,10 @@ public class GameControllerClothesPrince : MinigameBaseController {
 		int newClotheIndex =  clotheIndex - 1 < 0 ? itemParents[clotheTypeSelected].childCount - 1 : clotheIndex - 1;
 		changeClothe (clotheTypeSelected, newClotheIndex);
 		updateItemSelected (clotheTypeSelected, newClotheIndex);
-		StopCoroutine ("randomPrincessAnimation");
+		StopCoroutine ("randomPrinceAnimation");
 
 		if (clotheTypeSelected != CLOTHE_SKIN && clotheTypeSelected != CLOTHE_HAIR) {
-			StartCoroutine ("randomPrincessAnimation");
+			StartCoroutine ("randomPrinceAnimation");
 		}
 
 		playAudioClip (audioClipChangeClothe);
@@ -323,7 +323,7 @@ public class GameControllerClothesPrince : MinigameBaseController {
 		Camera.main.transform.DOMove(cameraZoomPositions [clotheTypeIndex].position, 0.6f);
 	}
 
-	private IEnumerator randomPrincessAnimation() {
+	private IEnumerator randomPrinceAnimation() {
 		yield return new WaitForSeconds(1.2f);
 
 		princeSkeleton.state.SetAnimation(0, "happy-game", false);

@@ -184,7 +184,7 @@ public class GameControllerMainPrince : MinigameBaseController
 
         yield return new WaitForSeconds(1.4f);
         particleSystemCamera.gameObject.SetActive(true);
-        StartCoroutine("randomPrincessAnimation");
+        StartCoroutine("randomPrinceAnimation");
 
         for (int i = 0; i < 8; i ++)
         {
@@ -226,7 +226,7 @@ public class GameControllerMainPrince : MinigameBaseController
     /// <summary>
     /// Sets no idle afterwards here; completeAnimation switches back to "idle-main".
     /// </summary>
-    IEnumerator randomPrincessAnimation()
+    IEnumerator randomPrinceAnimation()
     {
         yield return new WaitForSeconds(1.2f);
 
