@@ -85,26 +85,26 @@ public class ScrollZoom : MonoBehaviour
     //return the item closest to the center of view
     RectTransform getCloseItem()
     {
-        RectTransform menor;
+        RectTransform item;
         RectTransform target = null;
 
         // The view center in world space: pivot position plus the rect center offset, so a
         // non-centered pivot still measures from the visual middle.
         Vector3 maskEye = maskTransform.position + (Vector3)maskTransform.rect.center;
-        float auxDistance = 0;
-        float menorDistance = 0;
+        float distance = 0;
+        float closestDistance = 0;
         foreach (Transform panel in content.transform)
         {
-            menor = panel.gameObject.GetComponent<RectTransform>();
+            item = panel.gameObject.GetComponent<RectTransform>();
 
-            auxDistance = Vector3.Distance(menor.position, maskEye);
+            distance = Vector3.Distance(item.position, maskEye);
 
             // The first child always wins on null, so ties keep the earlier sibling; with no
             // children this returns null and the callers would throw.
-            if (target == null || auxDistance < menorDistance)
+            if (target == null || distance < closestDistance)
             {
-                target = menor;
-                menorDistance = auxDistance;
+                target = item;
+                closestDistance = distance;
             }
         }
 
@@ -120,45 +120,45 @@ public class ScrollZoom : MonoBehaviour
 
         // Offset that would move the target onto the view center; z is zeroed so the content never
         // shifts in depth.
-        Vector3 top = maskEye - targetPos;
-        top.z = 0;
+        Vector3 offset = maskEye - targetPos;
+        offset.z = 0;
 
-        Vector3 veryTop = content.position + top;
+        Vector3 centeredPosition = content.position + offset;
 
         // For a single-axis picker the other axis keeps its current value, so centering only
         // slides along the scroll direction; ANY moves both.
         if (scrollType == ScrollType.Y)
         {
-            veryTop.x = content.position.x;
+            centeredPosition.x = content.position.x;
         }
         if (scrollType == ScrollType.X)
         {
-            veryTop.y = content.position.y;
+            centeredPosition.y = content.position.y;
         }
 
         // A zero duration sets the position directly instead of starting a tween.
         if (animTime == 0)
-            content.position = veryTop;
+            content.position = centeredPosition;
         else
             DOTween.To(() => {
                 return content.position;
             }, x => {
                 content.position = x;
-            }, veryTop, animTime);
+            }, centeredPosition, animTime);
     }
 
     //zoom Logic
     void zoomOnItem(RectTransform target, float scale)
     {
-        RectTransform menor;
+        RectTransform item;
         int i = 0;
         //cycle panels
         foreach (Transform panel in content.transform)
         {
-            menor = panel.gameObject.GetComponent<RectTransform>();
+            item = panel.gameObject.GetComponent<RectTransform>();
 
             //check if is the current item on the center
-            if (target == menor)
+            if (target == item)
             {
                 // Scale relative to the cached size, so a zoomSize of 1.2 on a child with scale 1
                 // gives 1.2 and never compounds across calls.
