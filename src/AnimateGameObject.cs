@@ -66,7 +66,7 @@ public class AnimateGameObject : MonoBehaviour
                     if (!localAnimation)
                     {
                         // This half-duration leg is stored in tweener so Pause and Play reach it,
-                        // but loops, delay, id and the playInit pause from setCofig do not apply to
+                        // but loops, delay, id and the playInit pause from setConfig do not apply to
                         // it.
                         tweener = transform.DOMoveX(totalX, duration / 2f).SetEase(ease).OnComplete(continueTransitionAnimX);
                     }
@@ -93,12 +93,12 @@ public class AnimateGameObject : MonoBehaviour
                 break;
             case TypeAnimation.Rotation:
                 tweener = transform.DORotate(new Vector3(0, 0, transform.rotation.eulerAngles.z + (rotationRange * (invertedInit?-1:1))), duration, rotateMode);
-                setCofig();
+                setConfig();
                 break;
             case TypeAnimation.Scale:
                 
                 tweener = transform.DOScale(scale, duration); 
-                setCofig();
+                setConfig();
                 break;
         }
     }
@@ -125,7 +125,7 @@ public class AnimateGameObject : MonoBehaviour
         {
             tweener = transform.DOLocalMoveX(totalX, duration);
         }
-        setCofig();
+        setConfig();
 
     }
 
@@ -151,11 +151,11 @@ public class AnimateGameObject : MonoBehaviour
         {
             tweener = transform.DOLocalMoveY(totalY, duration);
         }
-        setCofig();
+        setConfig();
 
     }
 
-    void setCofig()
+    void setConfig()
     {
         tweener.SetEase(ease);
         if (repeat)

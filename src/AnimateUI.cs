@@ -88,7 +88,7 @@ public class AnimateUI : MonoBehaviour
                 // Jumps to the start point first so the tween begins from there.
                 transform.position = originalPosition;
                 tweener = transform.DOMove(targetPosition, duration);
-                setCofig();
+                setConfig();
                 break;
             case TypeAnimation.Transition:
                 if (transitionOrientation == OrientationType.X)
@@ -109,11 +109,11 @@ public class AnimateUI : MonoBehaviour
                 break;
             case TypeAnimation.Rotation:
                 tweener = transform.DORotate(new Vector3(0, 0, transform.rotation.eulerAngles.z+ (rotationRange)), duration, rotateMode);
-                setCofig();
+                setConfig();
                 break;
             case TypeAnimation.Scale:
                 tweener = transform.DOScale(scale, duration);
-                setCofig();
+                setConfig();
                 break;
         }
 	}
@@ -126,7 +126,7 @@ public class AnimateUI : MonoBehaviour
         invertSprite();
         totalX += transitionRange * (invertedInit ? 1 : -1);
         tweener = transform.DOLocalMoveX(totalX, duration).OnStepComplete(invertSprite);
-        setCofig();
+        setConfig();
     }
 
     void continueTransitionAnimY()
@@ -135,7 +135,7 @@ public class AnimateUI : MonoBehaviour
         invertSprite();
         totalY += transitionRange * (invertedInit ? 1 : -1);
         tweener = transform.DOLocalMoveY(totalY, duration).OnStepComplete(invertSprite);
-        setCofig();
+        setConfig();
     }
 
     void invertSprite()
@@ -156,7 +156,7 @@ public class AnimateUI : MonoBehaviour
         }
     }
 
-    void setCofig()
+    void setConfig()
     {
         tweener.SetEase(ease);
         if (repeat)
